@@ -62,6 +62,17 @@ public class SetCanvasBounds : MonoBehaviour
     }
     private void ApplySafeArea(Rect area)
     {
+        if (changemodel == ChangeModel.CUSTOM)
+        {
+            CustomMaker();
+            return;
+        }
+        RectTransform rect = transform.GetComponent<RectTransform>();
+        if (judgemolde(rect) == RectTransformModel.STRETCH)
+        {
+            rect.anchorMin = new Vector2(area.position.x / Screen.width, area.position.y / Screen.height);
+            rect.anchorMax = new Vector2((area.position.x + area.size.x) / Screen.width, (area.position.y + area.size.y) / Screen.height);
+        }
     }
     private void CustomMaker()
     {

@@ -47,6 +47,8 @@ public class StoreController : MonoBehaviour
         Umeng.Analytics.Event("storeopen");
         Advertising.RewardedAdCompleted += RewardAdCompleted;
         Advertising.RewardedAdSkipped += RewardAdSkiped;
+        InAppPurchasing.RestoreCompleted += restoreComplete;
+        InAppPurchasing.RestoreFailed += restoreFailed;
 
         HuaweiBridge.OnPaymentSuccess += paymentSuccess;
     }
@@ -56,6 +58,8 @@ public class StoreController : MonoBehaviour
         Umeng.Analytics.Event("storeclose");
         Advertising.RewardedAdCompleted -= RewardAdCompleted;
         Advertising.RewardedAdSkipped -= RewardAdSkiped;
+        InAppPurchasing.RestoreCompleted -= restoreComplete;
+        InAppPurchasing.RestoreFailed -= restoreFailed;
 
         HuaweiBridge.OnPaymentSuccess -= paymentSuccess;
 
