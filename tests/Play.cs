@@ -1,0 +1,95 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Newtonsoft.Json;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Runs the program as the start does: launch, then the player's commands.</summary>
+static class Play
+{
+    static readonly string levels;
+    public static StringWriter Printed, Logged;
+
+    static Play()
+    {
+        var dir = Path.Combine(Path.GetTempPath(), "game-tests-" + Environment.ProcessId);
+        Directory.CreateDirectory(dir);
+        Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
+        levels = JsonConvert.SerializeObject(ApplicationModel.levels);
+        Mgl.I18n.SetLocale("en");
+    }
+
+    public static string PrefsFile => Path.Combine(Environment.GetEnvironmentVariable("GAME_DATA_DIR"), "playerprefs.json");
+
+    /// <summary>A launch on a fresh save of a player who has started the game startTimes times, with fixed random draws.</summary>
+    public static void Launch(int startTimes, int diamonds = 0, bool learned = true, Action<Level> level = null)
+    {
+        File.Delete(PrefsFile);
+        EngineLoop.Start();
+        ApplicationModel.LoadPrefab();
+        ApplicationModel.StartTimes = startTimes;
+        ApplicationModel.Learned = learned;
+        ApplicationModel.Diamond = diamonds;
+        ApplicationModel.dangeTipShowed = true;
+        ApplicationModel.AdInfo = null;
+        ApplicationModel.levels = JsonConvert.DeserializeObject<List<Level>>(levels);
+        level?.Invoke(ApplicationModel.levels[0]);
+        typeof(UnityEngine.Random).GetField("rng", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new System.Random(7));
+        typeof(PlayManager).GetField("rng", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new System.Random(7));
+        Console.SetOut(Printed = new StringWriter());
+        Console.SetError(Logged = new StringWriter());
+        Program.Launch();
+    }
+
+    /// <summary>Launches and starts a game from the Start page.</summary>
+    public static void Game(int startTimes = 5, Action<Level> level = null)
+    {
+        Launch(startTimes, level: level);
+        Do("click StartPage OnStartgameBtnClick", "wait 2");
+    }
+
+    public static string Do(params string[] commands) => string.Concat(commands.Select(Program.Execute));
+
+    public static GameObject Find(string name) => GameObject.Find(name);
+
+    public static string Label(string name) => Find(name).GetComponent<TMPro.TextMeshProUGUI>().text;
+
+    /// <summary>The board's rows from the top, as the start shows them.</summary>
+    public static string[] Board() => Do("show").Split('\n').Where(l => l.Length == 8 && l.All(c => c == '.' || char.IsLetter(c))).ToArray();
+
+    /// <summary>Drags the brick at (col, row) by cells and lets the board settle.</summary>
+    public static void Drag(int col, int row, int cells)
+    {
+        float x = ApplicationModel.START_X + col + 0.5f, y = ApplicationModel.START_Y + row + 0.5f;
+        Do($"drag {x} {y} {x + cells}", "wait 3");
+    }
+
+    /// <summary>Moves some brick one cell into an empty cell beside it; false when none can.</summary>
+    public static bool MoveAny()
+    {
+        var board = Board();
+        for (int r = 0; r < board.Length; r++)
+        {
+            var row = board[board.Length - 1 - r];
+            for (int c = 0; c < 8; c++)
+            {
+                if (row[c] == '.' && c > 0 && row[c - 1] != '.')
+                {
+                    Drag(c - 1, r, 1);
+                    return true;
+                }
+                if (row[c] == '.' && c < 7 && row[c + 1] != '.')
+                {
+                    Drag(c + 1, r, -1);
+                    return true;
+                }
+            }
+        }
+        return false;
+    }
+}
