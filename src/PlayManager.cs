@@ -484,7 +484,7 @@ public class PlayManager : MonoBehaviour
     public void _BigMoveHammer(GameObject go, int times)
     {
 
-        if (times-- < 0)
+        if (--times < 0)
         {
             Destroy(go);
             checkAndFall(() =>
