@@ -21,14 +21,14 @@ static class Play
         Directory.CreateDirectory(dir);
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
         levels = JsonConvert.SerializeObject(ApplicationModel.levels);
-        Mgl.I18n.SetLocale("en");
     }
 
     public static string PrefsFile => Path.Combine(Environment.GetEnvironmentVariable("GAME_DATA_DIR"), "playerprefs.json");
 
     /// <summary>A launch on a fresh save of a player who has started the game startTimes times, with fixed random draws.</summary>
-    public static void Launch(int startTimes, int diamonds = 0, bool learned = true, Action<Level> level = null)
+    public static void Launch(int startTimes, int diamonds = 0, bool learned = true, Action<Level> level = null, string locale = "en")
     {
+        Mgl.I18n.SetLocale(locale);
         File.Delete(PrefsFile);
         EngineLoop.Start();
         ApplicationModel.LoadPrefab();
@@ -37,6 +37,7 @@ static class Play
         ApplicationModel.Diamond = diamonds;
         ApplicationModel.dangeTipShowed = true;
         ApplicationModel.AdInfo = null;
+        ApplicationModel.VideoCntDown = 0;
         ApplicationModel.levels = JsonConvert.DeserializeObject<List<Level>>(levels);
         level?.Invoke(ApplicationModel.levels[0]);
         typeof(UnityEngine.Random).GetField("rng", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new System.Random(7));
@@ -47,10 +48,11 @@ static class Play
     }
 
     /// <summary>Launches and starts a game from the Start page.</summary>
-    public static void Game(int startTimes = 5, Action<Level> level = null)
+    public static void Game(int startTimes = 5, Action<Level> level = null, string locale = "en")
     {
-        Launch(startTimes, level: level);
+        Launch(startTimes, level: level, locale: locale);
         Do("click StartPage OnStartgameBtnClick", "wait 2");
+        Settle();
     }
 
     public static string Do(params string[] commands) => string.Concat(commands.Select(Program.Execute));
@@ -66,7 +68,21 @@ static class Play
     public static void Drag(int col, int row, int cells)
     {
         float x = ApplicationModel.START_X + col + 0.5f, y = ApplicationModel.START_Y + row + 0.5f;
-        Do($"drag {x} {y} {x + cells}", "wait 3");
+        Do($"drag {x} {y} {x + cells}", "wait 0.2");
+        Settle();
+    }
+
+    /// <summary>Runs frames until the game has taken no lock on the player's input for half a second.</summary>
+    public static void Settle()
+    {
+        var flags = BindingFlags.NonPublic | BindingFlags.Instance;
+        for (int free = 0, frames = 0; free < 15 && frames < 1200 && Find("PlayManager") != null; frames++)
+        {
+            var game = Find("PlayManager").GetComponent<PlayManager>();
+            bool locked = ((List<bool>)typeof(PlayManager).GetField("lockList", flags).GetValue(game)).Count > 0 || (bool)typeof(PlayManager).GetField("duringBigMove", flags).GetValue(game);
+            free = locked ? 0 : free + 1;
+            EngineLoop.Frame();
+        }
     }
 
     /// <summary>Moves some brick one cell into an empty cell beside it; false when none can.</summary>
