@@ -4,19 +4,12 @@ using Xunit;
 
 public class GameSceneTests
 {
-    // Rows of two bricks of 3 and two empty cells: nothing can fall or fill a row.
-    static void Threes(Level level)
-    {
-        level.lengthRatio = "3";
-        level.emptyRatio = "2";
-    }
-
     static int Runs(char[] letters) => Play.Board().Sum(r => r.Count(c => letters.Contains(c)));
 
     [Fact]
     public void RowsComeFromTheLevelPoolsAndADragMovesABrickIntoTheEmptyCellsBesideIt()
     {
-        Play.Game(5, Threes);
+        Play.Game(5, Play.Threes);
         Assert.Equal(new[] { ".FffCcc.", "CccAaa..", "Ccc.Aaa." }, Play.Board());
         Assert.All(Play.Board(), r => Assert.Matches("^(\\.*[A-F][a-f]{2}){2}\\.*$", r));
 
@@ -68,8 +61,14 @@ public class GameSceneTests
     [Fact]
     public void GameOverAtElevenRowsShowsScoreBestAndDiamondsAndItsButtonsWork()
     {
-        Play.Game(5, Threes);
+        Play.Game(5, Play.Threes);
         ApplicationModel.Diamond = 9;
+        for (int i = 0; i < 7; i++)
+        {
+            Play.MoveAny();
+        }
+        Assert.Equal(10, Play.Board().Length);
+        Assert.Null(Play.Find("GameOver"));
         PlayToGameOver();
         Assert.Equal(new string[0], Play.Board());
         var shown = Play.Do("show");
@@ -98,7 +97,7 @@ public class GameSceneTests
     [Fact]
     public void TheVeryFirstGameReturnsToStartAtGameOver()
     {
-        Play.Game(0, Threes);
+        Play.Game(0, Play.Threes);
         PlayToGameOver();
         Assert.NotNull(Play.Find("WelcomeGift"));
     }

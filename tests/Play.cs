@@ -55,6 +55,13 @@ static class Play
         Settle();
     }
 
+    /// <summary>Rows of two bricks of 3 and two empty cells: nothing can fall or fill a row.</summary>
+    public static void Threes(Level level)
+    {
+        level.lengthRatio = "3";
+        level.emptyRatio = "2";
+    }
+
     public static string Do(params string[] commands) => string.Concat(commands.Select(Program.Execute));
 
     public static GameObject Find(string name) => GameObject.Find(name);

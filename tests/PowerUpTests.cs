@@ -3,16 +3,10 @@ using Xunit;
 
 public class PowerUpTests
 {
-    static void Threes(Level level)
-    {
-        level.lengthRatio = "3";
-        level.emptyRatio = "2";
-    }
-
     [Fact]
     public void HammerBreaksTheBiggestBricksIntoSingleCellsThreeTimesForOneUse()
     {
-        Play.Game(5, Threes);
+        Play.Game(5, Play.Threes);
         Play.Do("click PlayManager BigMoveHammer", "wait 8");
         Assert.Equal(new[] { ".FffCcc.", "CCCAaa..", "CCC.AAA." }, Play.Board());
         Assert.Equal(2, ApplicationModel.FirstBigMoveCnt);
@@ -23,7 +17,7 @@ public class PowerUpTests
     [Fact]
     public void CloudClearsTheBiggestBrickAndItsNeighbours()
     {
-        Play.Game(5, Threes);
+        Play.Game(5, Play.Threes);
         Play.Do("click PlayManager BigMoveLighting", "wait 8");
         Assert.Equal(new[] { ".FffCcc.", "...Aaa..", "....Aaa." }, Play.Board());
         Assert.Equal(2, ApplicationModel.SecondBigMoveCnt);
@@ -32,7 +26,7 @@ public class PowerUpTests
     [Fact]
     public void FoxPickerClearsAllBricksOfTheFoxsColour()
     {
-        Play.Game(5, Threes);
+        Play.Game(5, Play.Threes);
         Play.Do("click PlayManager BigMovePicker", "wait 8");
         Assert.Equal(new[] { ".Fff....", "Ccc.....", "Ccc.Ccc." }, Play.Board());
         Assert.Equal(2, ApplicationModel.ThirdBigMoveCnt);
@@ -41,7 +35,7 @@ public class PowerUpTests
     [Fact]
     public void WithNoUseLeftTheConvertDialogBuysThreeUsesAtItsPriceOrOpensTheStore()
     {
-        Play.Game(5, Threes);
+        Play.Game(5, Play.Threes);
         ApplicationModel.FirstBigMoveCnt = 0;
         ApplicationModel.SecondBigMoveCnt = 0;
         ApplicationModel.Diamond = 30;
@@ -65,7 +59,7 @@ public class PowerUpTests
     [Fact]
     public void DangerTipShowsOnceAPowerUpThePlayerHasAndFiresIt()
     {
-        Play.Game(5, Threes);
+        Play.Game(5, Play.Threes);
         ApplicationModel.dangeTipShowed = false;
         ApplicationModel.FirstBigMoveCnt = 0;
         for (int i = 0; i < 6; i++)

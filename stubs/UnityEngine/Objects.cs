@@ -46,9 +46,10 @@ namespace UnityEngine
             return original.Clone(null, position);
         }
 
+        /// <summary>Destroys a game object at the end of the frame, or t seconds later.</summary>
         public static void Destroy(Object obj, float t = 0f)
         {
-            var go = obj as GameObject ?? (obj as Component)?.gameObject;
+            var go = obj as GameObject;
             if (!ReferenceEquals(go, null))
             {
                 EngineLoop.destroyQueue.Add(new KeyValuePair<GameObject, float>(go, Time.time + t));
