@@ -9,6 +9,9 @@ using UnityEngine.SceneManagement;
 
 public static class Program
 {
+    // Holds no button: only the Android side sends it messages, such as a paid order.
+    static GameObject persistent;
+
     public static void Main()
     {
         Launch();
@@ -27,7 +30,7 @@ public static class Program
         Screen.safeArea = new Rect(0, 0, 1080, 1860);
         EngineLoop.RegisterScene("Start", Scenes.BuildStart);
         EngineLoop.RegisterScene("Game", Scenes.BuildGame);
-        var persistent = new GameObject("HuaweiBridge");
+        persistent = new GameObject("HuaweiBridge");
         persistent.AddComponent<StatisticsController>();
         persistent.AddComponent<HuaweiBridge>();
         persistent.AddComponent<AdController>();
@@ -62,7 +65,7 @@ public static class Program
                 break;
             case "click":
                 var target = w.Length > 2 ? GameObject.Find(w[1]) : null;
-                if (target == null)
+                if (target == null || target == persistent)
                 {
                     return "no active object " + (w.Length > 1 ? w[1] : string.Empty) + "\n";
                 }

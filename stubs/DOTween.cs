@@ -33,7 +33,7 @@ namespace DG.Tweening
         internal Sequence sequence;
 
         /// <summary>Called when the delay is over; gives the setter for the eased progress and the distance for speed-based tweens.</summary>
-        internal Func<KeyValuePair<Action<float>, float>> begin;
+        internal Func<(Action<float> apply, float distance)> begin;
         Action<float> apply;
 
         /// <summary>Advances the tween; true once it has completed.</summary>
@@ -47,10 +47,10 @@ namespace DG.Tweening
             if (apply == null)
             {
                 var b = begin();
-                apply = b.Key;
+                apply = b.apply;
                 if (speedBased && sequence == null)
                 {
-                    duration = b.Value / duration;
+                    duration = b.distance / duration;
                 }
             }
             float p = duration <= 0 ? 1 : Math.Min(1, (elapsed - delay) / duration);
@@ -128,7 +128,7 @@ namespace DG.Tweening
                 begin = () =>
                 {
                     float from = get();
-                    return new KeyValuePair<Action<float>, float>(p => set(p >= 1 ? end : from + (end - from) * p), Math.Abs(end - from));
+                    return (p => set(p >= 1 ? end : from + (end - from) * p), Math.Abs(end - from));
                 }
             });
         }
@@ -141,7 +141,7 @@ namespace DG.Tweening
                 begin = () =>
                 {
                     Vector3 from = get(), to = end(from);
-                    return new KeyValuePair<Action<float>, float>(p => set(p >= 1 ? to : Vector3.LerpUnclamped(from, to, p)), (to - from).magnitude);
+                    return (p => set(p >= 1 ? to : Vector3.LerpUnclamped(from, to, p)), (to - from).magnitude);
                 }
             });
         }

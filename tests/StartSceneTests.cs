@@ -77,7 +77,9 @@ public class StartSceneTests
         Assert.Contains("android: payForProduct(6, 去广告, 去广告, 0)", printed);
         Assert.Equal(0, ApplicationModel.Diamond);
 
-        Play.Do("click Store Buy300", "click HuaweiBridge OnSuccess paid", "wait 2");
+        Play.Do("click Store Buy300");
+        Play.Find("HuaweiBridge").SendMessage("OnSuccess", "paid");
+        Play.Do("wait 2");
         Assert.Equal(500, ApplicationModel.Diamond);
         Play.Do("click Store OnCloseBtnClick", "wait 1");
         Assert.Null(Play.Find("Store"));
@@ -171,7 +173,8 @@ public class StartSceneTests
     public void ReissuedOrderFliesDiamondsAndTellsTheAmount()
     {
         Play.Launch(5);
-        Play.Do("click HuaweiBridge OnBuDan 300", "wait 5");
+        Play.Find("HuaweiBridge").SendMessage("OnBuDan", "300");
+        Play.Do("wait 5");
         Assert.Equal(300, ApplicationModel.Diamond);
         Assert.Contains("alert: 通知: 您购买的300宝石已经补发到您的账户", Play.Printed.ToString());
     }

@@ -144,9 +144,9 @@ namespace UnityEngine.UI
         public Sprite sprite;
         public float fillAmount = 1f;
 
+        /// <summary>Blank sprites have no size of their own to take.</summary>
         public void SetNativeSize()
         {
-            transform.GetComponent<RectTransform>().sizeDelta = new Vector2(100, 100);
         }
     }
 }
