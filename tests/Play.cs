@@ -83,10 +83,11 @@ static class Play
     public static void Settle()
     {
         var flags = BindingFlags.NonPublic | BindingFlags.Instance;
+        FieldInfo locks = typeof(PlayManager).GetField("lockList", flags), bigMove = typeof(PlayManager).GetField("duringBigMove", flags);
         for (int free = 0, frames = 0; free < 15 && frames < 1200 && Find("PlayManager") != null; frames++)
         {
             var game = Find("PlayManager").GetComponent<PlayManager>();
-            bool locked = ((List<bool>)typeof(PlayManager).GetField("lockList", flags).GetValue(game)).Count > 0 || (bool)typeof(PlayManager).GetField("duringBigMove", flags).GetValue(game);
+            bool locked = ((List<bool>)locks.GetValue(game)).Count > 0 || (bool)bigMove.GetValue(game);
             free = locked ? 0 : free + 1;
             EngineLoop.Frame();
         }

@@ -87,10 +87,7 @@ namespace UnityEngine
             }
             foreach (var b in behaviours.Where(b => b.live && b.started))
             {
-                if (b.live)
-                {
-                    Call(b, "Update");
-                }
+                Call(b, "Update");
             }
             Resume(false);
             DG.Tweening.DOTween.Update(FrameStep);
