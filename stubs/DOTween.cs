@@ -1,6 +1,7 @@
 // Stand-in for the tween library DG.Tweening: the members the scripts call, run on the engine stand-in's
 // simulated clock. Each tween waits its delay, moves from its start value to its end value over its duration
-// (linear easing), lands exactly on the end value and then calls OnComplete once.
+// (linear easing), lands exactly on the end value and then calls OnComplete once. What the setter or OnComplete
+// throws is logged as the engine logs it, and the tween goes on.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -54,7 +55,7 @@ namespace DG.Tweening
                 }
             }
             float p = duration <= 0 ? 1 : Math.Min(1, (elapsed - delay) / duration);
-            apply(p);
+            EngineLoop.Guard(() => apply(p));
             return p >= 1;
         }
 
@@ -62,7 +63,7 @@ namespace DG.Tweening
         {
             if (onComplete != null)
             {
-                onComplete();
+                EngineLoop.Guard(() => onComplete());
             }
         }
     }

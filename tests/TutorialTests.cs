@@ -19,11 +19,13 @@ public class TutorialTests
         Assert.Null(Play.Find("TutorialOne"));
         var board = new[] { "A......A", "Aaa.Aaaa", "Aa..Aa..", "AaaAAaA." };
         Assert.Equal(board, Play.Board());
-        Play.Drag(4, 1, -1);
         Play.Drag(0, 1, 1);
+        Assert.Equal(board, Play.Board());
+        Play.Drag(4, 1, -1);
         Assert.Equal(board, Play.Board());
         Play.Drag(4, 1, -2);
         Play.Do("wait 3");
+        Assert.Equal(board.Length - 1, Play.Board().Length);
         Assert.NotNull(Play.Find("TutorialPop"));
         Play.Do("click TutorialPop ContinueBtnClick", "wait 1");
         Assert.Null(Play.Find("TutorialPop"));

@@ -1,5 +1,6 @@
 // Stand-in for the game engine (UnityEngine): the frame loop, scenes, coroutines and simulated time.
 // The start drives it: EngineLoop.Start at launch, RegisterScene for each scene builder, Frame or Run for time.
+// What a script throws is printed to the error log and the loop goes on; a coroutine that throws ends.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -200,7 +201,20 @@ namespace UnityEngine
 
         static void Call(MonoBehaviour b, string method)
         {
-            b.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null)?.Invoke(b, null);
+            Guard(() => b.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null)?.Invoke(b, null));
+        }
+
+        /// <summary>Runs a script's code; what it throws is printed to the error log, as the engine does, and the caller goes on.</summary>
+        internal static void Guard(Action script)
+        {
+            try
+            {
+                script();
+            }
+            catch (Exception e)
+            {
+                Console.Error.WriteLine(e is TargetInvocationException && e.InnerException != null ? e.InnerException : e);
+            }
         }
 
         static void Resume(bool endOfFrame)
@@ -219,10 +233,12 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Runs a coroutine to its next yield; false when it has ended.</summary>
+        /// <summary>Runs a coroutine to its next yield; false when it has ended or thrown.</summary>
         internal static bool Step(Coroutine c)
         {
-            if (!c.routine.MoveNext())
+            bool more = false;
+            Guard(() => more = c.routine.MoveNext());
+            if (!more)
             {
                 return false;
             }

@@ -146,7 +146,7 @@ namespace UnityEngine
                 if (m != null)
                 {
                     var p = m.GetParameters();
-                    m.Invoke(c, p.Length == 0 ? null : new[] { Convert.ChangeType(value, p[0].ParameterType) });
+                    EngineLoop.Guard(() => m.Invoke(c, p.Length == 0 ? null : new[] { Convert.ChangeType(value, p[0].ParameterType) }));
                 }
             }
         }
