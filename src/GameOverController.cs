@@ -21,6 +21,10 @@ public class GameOverController : MonoBehaviour
 
         yield return new WaitForEndOfFrame();
         string screenshot = MobileNativeShare.SaveScreenshot("screenshot");
+        if (text2d != null)
+        {
+            Destroy(text2d);
+        }
         text2d = MobileNativeShare.CaptureScreenshot();
         MobileNativeShare.ShareTexture2D(text2d, "screenshot", "BlockBlob, This is FUNNNN... ", string.Empty);
     }

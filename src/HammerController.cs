@@ -40,7 +40,11 @@ public class HammerController : MonoBehaviour
     {
         if (OnHammerBack != null)
         {
-            OnHammerBack(); 
+            // 每次敲击的回调只用一次，下一次敲击重新注册
+            var back = OnHammerBack;
+            OnStateChange = null;
+            OnHammerBack = null;
+            back(); 
         }
     }
 

@@ -1475,9 +1475,9 @@ public class PlayManager : MonoBehaviour
             }
 
             Color _cor;
-            ColorUtility.TryParseHtmlString("#" + score_pop_color[comboTime], out _cor);
+            ColorUtility.TryParseHtmlString("#" + score_pop_color[Mathf.Min(comboTime, score_pop_color.Count - 1)], out _cor);
             var _combo = GameObject.Instantiate(combo_text, canvas.transform);
-            _combo.GetComponent<TextMeshProUGUI>().text = "x" + comboPoint[comboTime] + " " + I18n.Instance.__(comboText[comboTime]);
+            _combo.GetComponent<TextMeshProUGUI>().text = "x" + comboPoint[comboTime] + " " + I18n.Instance.__(comboText[Mathf.Min(comboTime, comboText.Count - 1)]);
             _combo.GetComponent<TextMeshProUGUI>().color = _cor;
             _combo.transform.localScale = Vector3.zero;
             _combo.transform.DOScale(1.2f, 0.3f).OnComplete(() =>
@@ -2059,13 +2059,17 @@ public class PlayManager : MonoBehaviour
                 }
 
 
-                hold = true;
                 originPos = worldPoint;
                 if (tutorial && !hit.collider.gameObject.CompareTag("tbrick"))
                 {
                     return;
                 }
                 holdBrick = GetBrickDespByGo(hit.collider.gameObject);
+                if (holdBrick == null)
+                {
+                    return;
+                }
+                hold = true;
                 if (shadowBrick != null)
                 {
                     Destroy(shadowBrick);
@@ -2341,7 +2345,7 @@ public class PlayManager : MonoBehaviour
 
                 item.Col -= desp.size;
                 item.ToCol = item.Col;
-                item.go.transform.localPosition -= new Vector3(ApplicationModel.CELL_W * (order + desp.size - 1), 0);
+                item.go.transform.localPosition -= new Vector3(ApplicationModel.CELL_W * (desp.size), 0);
 
             }
         }
@@ -2449,7 +2453,7 @@ public class PlayManager : MonoBehaviour
                 {
                     desp.size = type % 10;
                     go.transform.localPosition = getLocalPosFromColAndRow(margin, matrix.Count - i - 1, desp.size);
-                    margin += type;
+                    margin += desp.size;
                 }
 
                 brickDespList.Add(desp);

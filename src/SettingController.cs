@@ -39,7 +39,7 @@ public class SettingController : MonoBehaviour
         }
         else
         {
-            string url = "market://details?id=" + Application.productName;
+            string url = "market://details?id=" + Application.identifier;
             Application.OpenURL(url);
         }
     }
@@ -50,6 +50,10 @@ public class SettingController : MonoBehaviour
         yield return new WaitForEndOfFrame();
 
         string path = MobileNativeShare.SaveScreenshot("screenshot");
+        if (text2d != null)
+        {
+            Destroy(text2d);
+        }
         text2d = MobileNativeShare.CaptureScreenshot();
         MobileNativeShare.ShareTexture2D(text2d, "screenshot", "BlockBlob, This is FUNNNN... ", string.Empty);
 

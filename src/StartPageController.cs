@@ -259,7 +259,7 @@ public class StartPageController : MonoBehaviour
         }
         else
         {
-            string url = "market://details?id=" + Application.productName;
+            string url = "market://details?id=" + Application.identifier;
             Application.OpenURL(url);
         }
     }
@@ -270,6 +270,10 @@ public class StartPageController : MonoBehaviour
         yield return new WaitForEndOfFrame();
 
         string path = MobileNativeShare.SaveScreenshot("screenshot");
+        if (text2d != null)
+        {
+            Destroy(text2d);
+        }
         text2d = MobileNativeShare.CaptureScreenshot();
         MobileNativeShare.ShareTexture2D(text2d,"screenshot", "BlockBlob, This is FUNNNN... ", string.Empty);
 

@@ -1,3 +1,4 @@
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -10,8 +11,12 @@ public class PowerUpTests
         Play.Do("click PlayManager BigMoveHammer", "wait 8");
         Assert.Equal(new[] { ".FffCcc.", "CCCAaa..", "CCC.AAA." }, Play.Board());
         Assert.Equal(2, ApplicationModel.FirstBigMoveCnt);
+        int logged = Play.Logged.ToString().Length;
+        Play.Do("click PlayManager BigMoveHammer", "wait 8");
+        Assert.Equal(new[] { ".FF.CC..", "CCCFAAC.", "CCCAAAA." }, Play.Board());
+        Assert.Single(Regex.Matches(Play.Logged.ToString().Substring(logged), "will not elmiate line"));
         Assert.True(Play.MoveAny());
-        Assert.NotEqual(new[] { ".FffCcc.", "CCCAaa..", "CCC.AAA." }, Play.Board());
+        Assert.NotEqual(new[] { ".FF.CC..", "CCCFAAC.", "CCCAAAA." }, Play.Board());
     }
 
     [Fact]

@@ -131,8 +131,8 @@ public class StartSceneTests
     public void SettingsRateShareAndExit()
     {
         Play.Launch(5, diamonds: 7);
-        Play.Do("click StartPage OnSettingBtnClick", "click Setting RateUs", "click Setting ShareUs", "wait 1");
-        Assert.Contains("open url: market://details?id=", Play.Printed.ToString());
+        Play.Do("click StartPage RateUs", "click StartPage OnSettingBtnClick", "click Setting RateUs", "click Setting ShareUs", "wait 1");
+        Assert.Equal(2, Play.Printed.ToString().Split("open url: market://details?id=" + Application.identifier).Length - 1);
         Assert.Contains("share: screenshot", Play.Printed.ToString());
         Play.Do("click Setting OnExitBtnClick");
         Assert.True(EngineLoop.quit);

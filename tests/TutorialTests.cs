@@ -21,6 +21,7 @@ public class TutorialTests
         Assert.Equal(board, Play.Board());
         Play.Drag(0, 1, 1);
         Assert.Equal(board, Play.Board());
+        Assert.DoesNotContain("NullReferenceException", Play.Logged.ToString());
         Play.Drag(4, 1, -1);
         Assert.Equal(board, Play.Board());
         Play.Drag(4, 1, -2);

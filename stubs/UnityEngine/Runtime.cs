@@ -42,6 +42,9 @@ namespace UnityEngine
 
         public static string productName => System.Reflection.Assembly.GetEntryAssembly()?.GetName().Name;
 
+        /// <summary>The package id the game is built under.</summary>
+        public static string identifier => "com.example." + productName;
+
         public static void OpenURL(string url)
         {
             Console.WriteLine("open url: " + url);
