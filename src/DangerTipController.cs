@@ -27,7 +27,7 @@ public class DangerTipController : MonoBehaviour {
     private List<string> bigMoveTipName;
     private List<string> bigMoveDesp;
     
-    private BigMoveTipType Ttype;
+    private BigMoveTipType currentType;
 
     /// <summary>
     /// These entries are translation keys, not final text. Their positions must follow the integer
@@ -53,7 +53,7 @@ public class DangerTipController : MonoBehaviour {
     /// A type with no case here starts nothing, but the dialog still closes.
     /// </summary>
     public void OnBigMoveBtnClick() {
-        switch (Ttype) {
+        switch (currentType) {
             
             case BigMoveTipType.Cloud:
                 PlayManager.Instance.BigMoveLighting();
@@ -72,7 +72,7 @@ public class DangerTipController : MonoBehaviour {
         
         Debug.Log(" will change bigmove tip type to :" + type);
         
-        Ttype = type;
+        currentType = type;
         // sList is indexed the same way, so it needs one sprite per enum value.
         btnImage.sprite = sList[(int)type];
         name.text = I18n.Instance.__(bigMoveTipName[(int) type]);

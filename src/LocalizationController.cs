@@ -17,8 +17,8 @@ public class LocalizationController : MonoBehaviour {
 	void Start () {
         Text textRef = GetComponent<Text>();
         if (textRef != null) {
-            string enUsText = textRef.text;
-            string zhCnText = i18n.__(enUsText);
+            string sourceText = textRef.text;
+            string translatedText = i18n.__(sourceText);
             switch (I18n.CurrentLocale) {
                 case "pt":
                     // The font size is scaled by 0.9 and floored, so 25 becomes 22 and 40 becomes
@@ -32,15 +32,15 @@ public class LocalizationController : MonoBehaviour {
                     break;
             }
             // A null lookup keeps the original text, but the font was already resized.
-            if (zhCnText != null) {
-                textRef.text = zhCnText;
+            if (translatedText != null) {
+                textRef.text = translatedText;
             }
 			
         } else {
 			TextMeshProUGUI textMeshPro = GetComponent<TextMeshProUGUI>();
 			if (textMeshPro != null) {
-				string enUsText = textMeshPro.text;
-				string zhCnText = i18n.__(enUsText);
+				string sourceText = textMeshPro.text;
+				string translatedText = i18n.__(sourceText);
 				switch (I18n.CurrentLocale) {
 					case "pt":
 						textMeshPro.fontSize = Mathf.FloorToInt(textMeshPro.fontSize * 0.9f);
@@ -55,8 +55,8 @@ public class LocalizationController : MonoBehaviour {
 					default:
 						break;
 				}
-				if (zhCnText != null) {
-					textMeshPro.text = zhCnText;
+				if (translatedText != null) {
+					textMeshPro.text = translatedText;
 				}
 			}
 		}

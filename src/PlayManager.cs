@@ -662,7 +662,7 @@ public class PlayManager : MonoBehaviour
     {
         List<BrickDesp> buf = new List<BrickDesp>();
 
-        var buFlagType = 0;
+        var firstType = 0;
 
         bool foundFlag = false;
         foreach (var l in mat)
@@ -675,7 +675,7 @@ public class PlayManager : MonoBehaviour
             {
                 if (!b.Empty && b.type != 5)
                 {
-                    buFlagType = b.type;
+                    firstType = b.type;
                     foundFlag = true;
                     break;
                 }
@@ -691,7 +691,7 @@ public class PlayManager : MonoBehaviour
                     continue;
                 }
 
-                if (b.type == buFlagType)
+                if (b.type == firstType)
                 {
                     buf.Add(b);
                 }
@@ -705,13 +705,13 @@ public class PlayManager : MonoBehaviour
 
     IEnumerator __BigMovePicker(GameObject go, BrickDesp target)
     {
-        var grid = GameObject.Instantiate(eff_picker, target.go.transform.position, Quaternion.identity);
+        var pickerEff = GameObject.Instantiate(eff_picker, target.go.transform.position, Quaternion.identity);
         MasterAudio.PlaySound("pickerEff", 1f, null, 0f, null, false, false);
         yield return new WaitForSeconds(2f);
         MasterAudio.PlaySound("pickerexplode", 1f, null, 0f, null, false, false);
         Destroy(go);
         yield return new WaitForSeconds(0.2f);
-        Destroy(grid);
+        Destroy(pickerEff);
         Destroy(target.go);
         var go1 = GameObject.Instantiate(boom_eff, target.go.transform.position, Quaternion.identity);
         go1.transform.localScale = Vector3.one * 5.0f;
@@ -1259,7 +1259,7 @@ public class PlayManager : MonoBehaviour
             Debug.Log(" remove cnt is not 0 will do elmiate line");
             StartCoroutine(eliminateLines(removeList, () =>
                                           {
-                //그 뒤에 떨어짐
+                //然后下落
                 checkAndFall(() =>
                                    {
                     callbackAfterCheckAndMove();
@@ -2314,9 +2314,9 @@ public class PlayManager : MonoBehaviour
 
         var _diff = _inFlightPos - _prevPos;
 
-        var oneHG = _diff / (ApplicationModel.CELL_W * grid.transform.lossyScale.x);
+        var cellDiff = _diff / (ApplicationModel.CELL_W * grid.transform.lossyScale.x);
 
-        var order = Mathf.RoundToInt(oneHG);
+        var order = Mathf.RoundToInt(cellDiff);
 
         if (tutorial && order != -2)
         {

@@ -68,7 +68,7 @@ public class SetCanvasBounds : MonoBehaviour
             return;
         }
         RectTransform rect = transform.GetComponent<RectTransform>();
-        if (judgemolde(rect) == RectTransformModel.STRETCH)
+        if (judgeModel(rect) == RectTransformModel.STRETCH)
         {
             rect.anchorMin = new Vector2(area.position.x / Screen.width, area.position.y / Screen.height);
             rect.anchorMax = new Vector2((area.position.x + area.size.x) / Screen.width, (area.position.y + area.size.y) / Screen.height);
@@ -88,7 +88,7 @@ public class SetCanvasBounds : MonoBehaviour
         rect.offsetMax += new Vector2(SetRectangleRect.Right, SetRectangleRect.Top);
     }
     //根据运算 判断主要使用哪种
-    private RectTransformModel judgemolde(RectTransform rect)
+    private RectTransformModel judgeModel(RectTransform rect)
     {
         if (rect.anchorMax.x == rect.anchorMin.x)
         {
