@@ -20,7 +20,7 @@ public class GameOverController : MonoBehaviour
     {
 
         yield return new WaitForEndOfFrame();
-        string screenshot = MobileNativeShare.SaveScreenshot("screenshot");
+        MobileNativeShare.SaveScreenshot("screenshot");
         if (text2d != null)
         {
             Destroy(text2d);

@@ -102,107 +102,100 @@ public class PlayManager : MonoBehaviour
 
     public PlayManager()
     {
-        List<string> scoreColors = new List<string>();
-        scoreColors.Add("a0ecff");
-        scoreColors.Add("f2ff99");
-        scoreColors.Add("a4fffc"); scoreColors.Add("f7d1ff");
-        scoreColors.Add("ff9393"); scoreColors.Add("f2ff5e");
-        score_color = scoreColors;
-        List<string> popColors = new List<string>();
-        popColors.Add("8ff9e4");
-        popColors.Add("8ff9e4");
-        popColors.Add("8ff9e4");
-        popColors.Add("f8ff80"); popColors.Add("ff5ab3");
-        popColors.Add("ff3560"); popColors.Add("6bcffe");
-        popColors.Add("6bcffe"); popColors.Add("6bcffe");
-        popColors.Add("6bcffe");
-        score_pop_color = popColors;
+        score_color = new List<string>();
+        score_color.Add("a0ecff");
+        score_color.Add("f2ff99");
+        score_color.Add("a4fffc"); score_color.Add("f7d1ff");
+        score_color.Add("ff9393"); score_color.Add("f2ff5e");
+        score_pop_color = new List<string>();
+        score_pop_color.Add("8ff9e4");
+        score_pop_color.Add("8ff9e4");
+        score_pop_color.Add("8ff9e4");
+        score_pop_color.Add("f8ff80"); score_pop_color.Add("ff5ab3");
+        score_pop_color.Add("ff3560"); score_pop_color.Add("6bcffe");
+        score_pop_color.Add("6bcffe"); score_pop_color.Add("6bcffe");
+        score_pop_color.Add("6bcffe");
         placeHolders = new List<GameObject>();
-        List<int> points = new List<int>();
-        points.Add(0);
-        points.Add(1);
-        points.Add(2);
-        points.Add(4);
-        points.Add(8);
-        points.Add(12);
-        points.Add(16);
-        points.Add(24);
-        points.Add(32);
-        points.Add(48);
-        points.Add(64);
-        points.Add(128);
-        points.Add(128);
-        points.Add(128);
-        points.Add(128);
-        points.Add(128);
-        points.Add(128);
-        points.Add(128);
-        points.Add(128);
-        points.Add(128);
-        points.Add(128);
-        points.Add(128);
-        points.Add(128);
-        comboPoint = points;
-        List<string> texts = new List<string>();
-        texts.Add(string.Empty);
-        texts.Add(string.Empty);
-        texts.Add("连击!");
-        texts.Add("太棒了");
-        texts.Add("哇哦!");
-        texts.Add("什么!?"); texts.Add("不可思议"); texts.Add("截张图吧");
-        texts.Add("哇哦!");
-        texts.Add("哇哦!");
-        texts.Add("哇哦!"); texts.Add("哇哦!");
-        texts.Add("哇哦!");
-        texts.Add("哇哦!");
-        texts.Add("哇哦!");
-        texts.Add("哇哦!");
-        texts.Add("哇哦!"); texts.Add("哇哦!");
-        comboText = texts;
+        comboPoint = new List<int>();
+        comboPoint.Add(0);
+        comboPoint.Add(1);
+        comboPoint.Add(2);
+        comboPoint.Add(4);
+        comboPoint.Add(8);
+        comboPoint.Add(12);
+        comboPoint.Add(16);
+        comboPoint.Add(24);
+        comboPoint.Add(32);
+        comboPoint.Add(48);
+        comboPoint.Add(64);
+        comboPoint.Add(128);
+        comboPoint.Add(128);
+        comboPoint.Add(128);
+        comboPoint.Add(128);
+        comboPoint.Add(128);
+        comboPoint.Add(128);
+        comboPoint.Add(128);
+        comboPoint.Add(128);
+        comboPoint.Add(128);
+        comboPoint.Add(128);
+        comboPoint.Add(128);
+        comboPoint.Add(128);
+        comboText = new List<string>();
+        comboText.Add(string.Empty);
+        comboText.Add(string.Empty);
+        comboText.Add("连击!");
+        comboText.Add("太棒了");
+        comboText.Add("哇哦!");
+        comboText.Add("什么!?"); comboText.Add("不可思议"); comboText.Add("截张图吧");
+        comboText.Add("哇哦!");
+        comboText.Add("哇哦!");
+        comboText.Add("哇哦!"); comboText.Add("哇哦!");
+        comboText.Add("哇哦!");
+        comboText.Add("哇哦!");
+        comboText.Add("哇哦!");
+        comboText.Add("哇哦!");
+        comboText.Add("哇哦!"); comboText.Add("哇哦!");
         lockList = new List<bool>();
-        List<int> lengths = new List<int>();
-        lengths.Add(1);
-        lengths.Add(1);
-        lengths.Add(1);
-        lengths.Add(1);
-        lengths.Add(1);
-        lengths.Add(1);
-        lengths.Add(1);
-        lengths.Add(1);
-        lengths.Add(1);
-        lengths.Add(1);
-        lengths.Add(2);
-        lengths.Add(2);
-        lengths.Add(2);
-        lengths.Add(2);
-        lengths.Add(2);
-        lengths.Add(2);
-        lengths.Add(3);
-        lengths.Add(3); lengths.Add(3);
-        lengths.Add(3);
-        randomPool = lengths;
-        List<int> colors = new List<int>();
-        colors.Add(1);
-        colors.Add(2);
-        colors.Add(3);
-        colors.Add(4);
-        colors.Add(5);
-        colors.Add(6);
-        colorPool = colors;
-        List<List<int>> fills = new List<List<int>>();
+        randomPool = new List<int>();
+        randomPool.Add(1);
+        randomPool.Add(1);
+        randomPool.Add(1);
+        randomPool.Add(1);
+        randomPool.Add(1);
+        randomPool.Add(1);
+        randomPool.Add(1);
+        randomPool.Add(1);
+        randomPool.Add(1);
+        randomPool.Add(1);
+        randomPool.Add(2);
+        randomPool.Add(2);
+        randomPool.Add(2);
+        randomPool.Add(2);
+        randomPool.Add(2);
+        randomPool.Add(2);
+        randomPool.Add(3);
+        randomPool.Add(3); randomPool.Add(3);
+        randomPool.Add(3);
+        colorPool = new List<int>();
+        colorPool.Add(1);
+        colorPool.Add(2);
+        colorPool.Add(3);
+        colorPool.Add(4);
+        colorPool.Add(5);
+        colorPool.Add(6);
+        moreFill = new List<List<int>>();
         List<int> firstFill = new List<int>();
         firstFill.Add(3);
         firstFill.Add(0);
         firstFill.Add(0);
         firstFill.Add(0);
         firstFill.Add(2);
-        fills.Add(firstFill);
+        moreFill.Add(firstFill);
         List<int> secondFill = new List<int>();
         secondFill.Add(2);
         secondFill.Add(3); secondFill.Add(0);
         secondFill.Add(2);
-        fills.Add(secondFill);
-        moreFill = fills;
+        moreFill.Add(secondFill);
         label = string.Empty;
     }
     int comboTime;
@@ -461,7 +454,6 @@ public class PlayManager : MonoBehaviour
         {
             theLine.Remove(desp);
             Destroy(desp.go);
-            var lst = new List<BrickDesp>();
             for (int i = 0; i < desp.size; i++)
             {
                 var go = GameObject.Instantiate(brickPrefabs[desp.type], grid.transform);
@@ -795,7 +787,7 @@ public class PlayManager : MonoBehaviour
             //弹出转换的界面
             convertPanel.SetActive(true);
 
-            (convertPanel.GetComponent<ConvertController>()).ChangeType(2);
+            convertPanel.GetComponent<ConvertController>().ChangeType(2);
 
             return;
 
@@ -876,7 +868,7 @@ public class PlayManager : MonoBehaviour
             //弹出转换的界面
             convertPanel.SetActive(true);
 
-            (convertPanel.GetComponent<ConvertController>()).ChangeType(1);
+            convertPanel.GetComponent<ConvertController>().ChangeType(1);
             return;
 
         }
@@ -913,7 +905,7 @@ public class PlayManager : MonoBehaviour
             //弹出转换的界面
             convertPanel.SetActive(true);
 
-            (convertPanel.GetComponent<ConvertController>()).ChangeType(0);
+            convertPanel.GetComponent<ConvertController>().ChangeType(0);
             return;
         }
         MasterAudio.PlaySound("hammerStart");
@@ -1198,7 +1190,6 @@ public class PlayManager : MonoBehaviour
             t_hand2.SetActive(false);
         }
 
-        var temDesp = desp;
         desp.Col = desp.ToCol;
         desp.Row = desp.ToRow;
         desp.go.transform.DOLocalMove(getLocalPosFromColAndRow(desp.ToCol, desp.ToRow, desp.size), duration).OnComplete(() =>
@@ -1402,9 +1393,7 @@ public class PlayManager : MonoBehaviour
 
         rowNumToRemove.Sort((a, b) =>
                           {
-            var _a = a * -1;
-            var _b = b * -1;
-            return _a.CompareTo(_b);
+            return (a * -1).CompareTo(b * -1);
         });
 
         Dictionary<int, int> downCnt = new Dictionary<int, int>();
@@ -2141,7 +2130,6 @@ public class PlayManager : MonoBehaviour
             return 0;
         }
 
-        var line = mat[row];
         var nextRowIndex = row - 1;
         var nextLine = mat[nextRowIndex];
 
@@ -2380,25 +2368,17 @@ public class PlayManager : MonoBehaviour
 
         List<List<int>> matrix = new List<List<int>>();
 
-        List<int> matrix0;
-        List<int> item3 = new List<int> { 3, 1, 2, 1, 0 };
-        matrix0 = item3;
+        List<int> matrix0 = new List<int> { 3, 1, 2, 1, 0 };
         //matrix1
-        List<int> item2 = new List<int> { 2, 0, 0, (10 + 2), 0, 0 };
-        List<int> matrix1 = item2;
+        List<int> matrix1 = new List<int> { 2, 0, 0, (10 + 2), 0, 0 };
 
-        List<int> item1 = new List<int> { 3, 0, 4 };
-        List<int> matrix2 = item1;
+        List<int> matrix2 = new List<int> { 3, 0, 4 };
 
-        List<int> item0 = new List<int> { 1, 0, 0, 0, 0, 0, 0, 1 };
-
-        List<int> buratsuiba;
         //matrix3
-        List<int> matrix3 = item0;
+        List<int> matrix3 = new List<int> { 1, 0, 0, 0, 0, 0, 0, 1 };
         if (!first)
         {
-            buratsuiba = new List<int> { 1, 2, 0, 3, 1 };
-            matrix3 = buratsuiba;
+            matrix3 = new List<int> { 1, 2, 0, 3, 1 };
         }
 
         matrix.Add(matrix3);
@@ -2575,7 +2555,6 @@ public class PlayManager : MonoBehaviour
     void _bigMoveFox()
     {
         destoryOldEmptyLine();
-        int finalIndex = mat.Count - 1;
 
         var seq = DOTween.Sequence();
 
@@ -2722,8 +2701,8 @@ public class PlayManager : MonoBehaviour
         Umeng.GA.FailLevel(ApplicationModel.CurrentLevel.levelId + string.Empty);
 
 
-        Umeng.Analytics.Event("userLevelScore", new Dictionary<string, string> { { "userLevelScore", ApplicationModel.Curr_score + string.Empty } }, (int)ApplicationModel.Curr_score);
-        Umeng.Analytics.Event("diamondGet", new Dictionary<string, string> { { "diamondGet", diamondGet + string.Empty } }, (int)diamondGet);
+        Umeng.Analytics.Event("userLevelScore", new Dictionary<string, string> { { "userLevelScore", ApplicationModel.Curr_score + string.Empty } }, ApplicationModel.Curr_score);
+        Umeng.Analytics.Event("diamondGet", new Dictionary<string, string> { { "diamondGet", diamondGet + string.Empty } }, diamondGet);
         Umeng.Analytics.Event("timethisround", new Dictionary<string, string> { { "timethisround", (int)Time.timeSinceLevelLoad + string.Empty } }, (int)Time.timeSinceLevelLoad);
 
         ApplicationModel.SavePrefab();

@@ -49,7 +49,7 @@ public class SettingController : MonoBehaviour
 
         yield return new WaitForEndOfFrame();
 
-        string path = MobileNativeShare.SaveScreenshot("screenshot");
+        MobileNativeShare.SaveScreenshot("screenshot");
         if (text2d != null)
         {
             Destroy(text2d);

@@ -91,7 +91,7 @@ public class StartPageController : MonoBehaviour
         expCircule.fillAmount = 0;
         nextRankRewardNum.text =  ApplicationModel.CurrentRankInfo.gem + string.Empty;
         Debug.Log("current Rank is " + ApplicationModel.CurrentRankInfo.rank);
-        rank.text = (ApplicationModel.CurrentRankInfo.rank) + string.Empty;
+        rank.text = ApplicationModel.CurrentRankInfo.rank + string.Empty;
 
         HuaweiBridge.Instance.CheckOrders();
     }
@@ -108,16 +108,16 @@ public class StartPageController : MonoBehaviour
         expCircule.fillAmount = 0;
         if (ApplicationModel.ExpStaged <= ApplicationModel.CurrentRankInfo.exp)
         {
-            DOTween.To(() => expCircule.fillAmount, x => expCircule.fillAmount = x, (float)ApplicationModel.ExpStaged / (float)ApplicationModel.CurrentRankInfo.exp * 0.8f + 0.2f, 1f);
+            DOTween.To(() => expCircule.fillAmount, x => expCircule.fillAmount = x, (float)ApplicationModel.ExpStaged / ApplicationModel.CurrentRankInfo.exp * 0.8f + 0.2f, 1f);
         }
         else
         {
             ApplicationModel.ExpNotStaged = ApplicationModel.ExpNotStaged - (ApplicationModel.CurrentRankInfo.exp - ApplicationModel.ExpStaged);
             ApplicationModel.ExpStaged = ApplicationModel.CurrentRankInfo.exp;
-            DOTween.To(() => expCircule.fillAmount, x => expCircule.fillAmount = x, (float)ApplicationModel.ExpStaged / (float)ApplicationModel.CurrentRankInfo.exp * 0.8f + 0.2f, 1f).OnComplete(() =>
+            DOTween.To(() => expCircule.fillAmount, x => expCircule.fillAmount = x, (float)ApplicationModel.ExpStaged / ApplicationModel.CurrentRankInfo.exp * 0.8f + 0.2f, 1f).OnComplete(() =>
             {
                 expCircule.fillAmount = 0;
-                ApplicationModel.ExpStaged -= (ApplicationModel.CurrentRankInfo.exp);        
+                ApplicationModel.ExpStaged -= ApplicationModel.CurrentRankInfo.exp;        
                 ApplicationModel.nextRank();
                 rankChange();
                 ApplicationModel.SavePrefab();
@@ -159,7 +159,7 @@ public class StartPageController : MonoBehaviour
 #if UNITY_EDITOR
         rank.text = ApplicationModel.CurrentRankInfo.rank + "";
 #else
-        rank.text = (ApplicationModel.CurrentRankInfo.rank) + string.Empty;
+        rank.text = ApplicationModel.CurrentRankInfo.rank + string.Empty;
 #endif
         ApplicationModel.OnDimondChange += diamondChange;
         IAPManager.PurchaseCompleted += purchaseCompleted;
@@ -233,7 +233,7 @@ public class StartPageController : MonoBehaviour
 #if UNITY_EDITOR
         rank.text = ApplicationModel.CurrentRankInfo.rank + "";
 #else
-        rank.text = (ApplicationModel.CurrentRankInfo.rank) + string.Empty;
+        rank.text = ApplicationModel.CurrentRankInfo.rank + string.Empty;
 #endif
         nextRankRewardNum.text = ApplicationModel.CurrentRankInfo.gem + string.Empty;
         if (rankRewardPannel.activeSelf)
@@ -269,7 +269,7 @@ public class StartPageController : MonoBehaviour
 
         yield return new WaitForEndOfFrame();
 
-        string path = MobileNativeShare.SaveScreenshot("screenshot");
+        MobileNativeShare.SaveScreenshot("screenshot");
         if (text2d != null)
         {
             Destroy(text2d);

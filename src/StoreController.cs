@@ -69,12 +69,12 @@ public class StoreController : MonoBehaviour
 
     void restoreComplete()
     {
-        NativeUI.AlertPopup alert = NativeUI.Alert("Notice", "restore purchase success");
+        NativeUI.Alert("Notice", "restore purchase success");
     }
 
     void restoreFailed()
     {
-        NativeUI.AlertPopup alert = NativeUI.Alert("Notice", "restore purchase failed");
+        NativeUI.Alert("Notice", "restore purchase failed");
     }
 
     void payForProduct(string name, string desp, float price, int gemamount)
@@ -161,7 +161,6 @@ public class StoreController : MonoBehaviour
         if (Advertising.IsRewardedAdReady())
         {
             ApplicationModel.ResetVideoCntDown();
-            Dictionary<string, string> dict = new Dictionary<string, string>();
             Advertising.ShowRewardedAd();
         }
         else

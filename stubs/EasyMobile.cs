@@ -86,14 +86,9 @@ namespace EasyMobile
 
     public static class NativeUI
     {
-        public class AlertPopup
-        {
-        }
-
-        public static AlertPopup Alert(string title, string message)
+        public static void Alert(string title, string message)
         {
             Console.WriteLine("alert: " + title + ": " + message);
-            return new AlertPopup();
         }
     }
 
